@@ -104,4 +104,12 @@ namespace UsbLibrary
         }
     }
 
+    public class SpecifiedOutputReport : OutputReport
+    {
+        public SpecifiedOutputReport(HIDDevice oDev)
+            : base(oDev)
+        {
+        }
+    }
+
 }
