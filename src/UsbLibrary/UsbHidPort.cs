@@ -80,16 +80,19 @@ namespace UsbLibrary
         /// </summary>
         public bool CheckDevicePresent()
         {
-            bool present = HIDDevice.FindDevicePath(vendor_id, product_id) != null;
-            if (specified_device != null && !present)
+            if (specified_device != null)
             {
-                specified_device.OnDeviceRemoved -= SpecifiedDeviceGone;
-                specified_device.Dispose();
-                SpecifiedDeviceGone(specified_device, EventArgs.Empty);
+                if (HIDDevice.FindDevicePath(vendor_id, product_id) == null)
+                {
+                    specified_device.OnDeviceRemoved -= SpecifiedDeviceGone;
+                    specified_device.Dispose();
+                    SpecifiedDeviceGone(specified_device, EventArgs.Empty);
+                }
+                return specified_device != null;
             }
-            else if (specified_device == null && present)
+            specified_device = SpecifiedDevice.FindSpecifiedDevice(vendor_id, product_id);
+            if (specified_device != null)
             {
-                specified_device = SpecifiedDevice.FindSpecifiedDevice(vendor_id, product_id);
                 specified_device.DataRecieved += delegate(object sender, DataRecievedEventArgs args)
                 {
                     if (OnDataRecieved != null)
