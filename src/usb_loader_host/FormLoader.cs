@@ -97,6 +97,7 @@ namespace usb_loader_host {
             usb.OnDataRecieved += new DataRecievedEventHandler(this.usbOnDataRecieved);
             usb.OnDataSend += new System.EventHandler(this.usbOnDataSend);
             this.SuspendLayout();
+            this.ResumeLayout(false);
         }
         /// <summary>
         /// XORs the first 64 bytes of each 128-byte stride with the 64 bytes after it, over the
@@ -201,10 +202,10 @@ namespace usb_loader_host {
             thisExe = Assembly.GetExecutingAssembly();
             String resource = thisExe.GetName().Name + ".rom.hex";              //嵌入的固件资源名
             Stream file = thisExe.GetManifestResourceStream(resource);          //获取该资源的字节流
-            System.IO.StreamReader reader = new System.IO.StreamReader(file);   //以文本方式读取.hex文件
-            // ConvertToBin sets FileLoaded as a side effect, so DownLoad_Click depends on this
-            // conversion succeeding.
-            BinBuffer = ConvertToBin(reader.ReadToEnd());
+            using(System.IO.StreamReader reader = new System.IO.StreamReader(file))   //以文本方式读取.hex文件
+                // ConvertToBin sets FileLoaded as a side effect, so DownLoad_Click depends on this
+                // conversion succeeding.
+                BinBuffer = ConvertToBin(reader.ReadToEnd());
             btn_boot.Enabled = true;
             btn_app.Enabled = true;
             DownLoad.Enabled = false;
@@ -214,8 +215,8 @@ namespace usb_loader_host {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "Hex Files|*.hex|Text Files|*.txt|All Files|*.*";
             if(dlg.ShowDialog() == DialogResult.OK) {
-                System.IO.StreamReader reader = new System.IO.StreamReader(dlg.FileName);
-                BinBuffer = ConvertToBin(reader.ReadToEnd());
+                using(System.IO.StreamReader reader = new System.IO.StreamReader(dlg.FileName))
+                    BinBuffer = ConvertToBin(reader.ReadToEnd());
                 DownLoad.Enabled = true;
                 this.Text = dlg.FileName;
             }
@@ -536,6 +537,7 @@ namespace usb_loader_host {
 
             if(inPacket[1] != 0) {
                 err += 1;
+                return false;
             }
             // Only boot version 13 is accepted; it is shown as "1.3" by splitting the tens and
             // units digits.
@@ -643,6 +645,8 @@ namespace usb_loader_host {
             if(usb.SpecifiedDevice != null) {
                 usb.SpecifiedDevice.SendData(outPacket);
             } else {
+                DownLoad.Text = "Update";
+                timer1.Enabled = false;
                 MessageBox.Show("Sorry but your device is not present. Plug it in!! ");
             }
         }
@@ -664,6 +668,8 @@ namespace usb_loader_host {
             if(usb.SpecifiedDevice != null) {
                 usb.SpecifiedDevice.SendData(outPacket);
             } else {
+                DownLoad.Text = "Update";
+                timer1.Enabled = false;
                 MessageBox.Show("Sorry but your device is not present. Plug it in!! ");
             }
             if(vectorBytesSended == vectorBytes)
@@ -726,7 +732,10 @@ namespace usb_loader_host {
                                 FileLoaded = false;
                                 return tempFile;
                             }
-                            tempFile[vec + offset - 0x08004000] = (byte)(int.Parse(HexByte, System.Globalization.NumberStyles.HexNumber));
+                            // Data past the image is not stored; max_add still grows, so the
+                            // length check below refuses the file.
+                            if((vec + offset - 0x08004000) < tempFile.Length)
+                                tempFile[vec + offset - 0x08004000] = (byte)(int.Parse(HexByte, System.Globalization.NumberStyles.HexNumber));
                             offset++;
                         }
                         // read the checksum
@@ -778,8 +787,8 @@ namespace usb_loader_host {
             thisExe = Assembly.GetExecutingAssembly();
             String resource = thisExe.GetName().Name + ".loader.hex";
             Stream file = thisExe.GetManifestResourceStream(resource);
-            System.IO.StreamReader reader = new System.IO.StreamReader(file);
-            BinBuffer = ConvertToBin(reader.ReadToEnd());
+            using(System.IO.StreamReader reader = new System.IO.StreamReader(file))
+                BinBuffer = ConvertToBin(reader.ReadToEnd());
             FileLoaded = true;
             btn_boot.Enabled = false;
             btn_app.Enabled = true;

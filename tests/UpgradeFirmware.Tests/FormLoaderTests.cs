@@ -142,14 +142,14 @@ namespace UpgradeFirmware.Tests
         [Fact]
         public void LoadFirmwareRefusesFilesThatCannotBeFlashed()
         {
-            string[] refused = { "not a hex file", Hex(0x08003FF0, new byte[] { 1 }), Hex(0x08004000 + 503808, new byte[] { 1 }) };
+            string[] refused = { "not a hex file", Hex(0x08003FF0, new byte[] { 1 }), Hex(0x08004000 + 503808, new byte[] { 1 }), Hex(0x08004000 + 512 * 1024, new byte[] { 1 }) };
             foreach (string hex in refused)
             {
                 SetField("FileLoaded", true);
                 Load(hex);
                 Assert.False(Field<bool>("FileLoaded"));
             }
-            Assert.Equal(new[] { "Err hex", "Not STM32 Hex File", "hex length Err!" }, messages);
+            Assert.Equal(new[] { "Err hex", "Not STM32 Hex File", "hex length Err!", "hex length Err!" }, messages);
         }
 
         [Fact]
