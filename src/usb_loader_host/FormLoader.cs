@@ -202,9 +202,9 @@ namespace usb_loader_host {
             thisExe = Assembly.GetExecutingAssembly();
             String resource = thisExe.GetName().Name + ".rom.hex";              //嵌入的固件资源名
             Stream file = thisExe.GetManifestResourceStream(resource);          //获取该资源的字节流
+            // ConvertToBin sets FileLoaded as a side effect, so DownLoad_Click depends on this
+            // conversion succeeding.
             using(System.IO.StreamReader reader = new System.IO.StreamReader(file))   //以文本方式读取.hex文件
-                // ConvertToBin sets FileLoaded as a side effect, so DownLoad_Click depends on this
-                // conversion succeeding.
                 BinBuffer = ConvertToBin(reader.ReadToEnd());
             btn_boot.Enabled = true;
             btn_app.Enabled = true;
