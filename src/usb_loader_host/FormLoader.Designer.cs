@@ -184,7 +184,7 @@ namespace usb_loader_host
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.BackgroundImage = global::UpgradeFirmware.Properties.Resources.sydazo6_;
+            this.BackgroundImage = global::UpgradeFirmware.Properties.Resources.background;
             this.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.ClientSize = new System.Drawing.Size(484, 507);
             this.Controls.Add(this.label5);

@@ -8,13 +8,13 @@ namespace UpgradeFirmware.Properties
     internal class Resources
     {
         /// <summary>
-        /// The form's background; sydazo6_.png is a blank placeholder for the missing art.
+        /// The form's background; background.png is a blank placeholder for the missing art.
         /// </summary>
-        internal static Bitmap sydazo6_
+        internal static Bitmap background
         {
             get
             {
-                return new Bitmap(typeof(Resources).Assembly.GetManifestResourceStream("UpgradeFirmware.Properties.sydazo6_.png"));
+                return new Bitmap(typeof(Resources).Assembly.GetManifestResourceStream("UpgradeFirmware.Properties.background.png"));
             }
         }
     }
