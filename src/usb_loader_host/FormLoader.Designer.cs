@@ -83,7 +83,7 @@ namespace usb_loader_host
             this.btn_app.TabIndex = 6;
             this.btn_app.Text = "Load Firmware";
             this.btn_app.UseVisualStyleBackColor = true;
-            this.btn_app.Click += new System.EventHandler(this.buttonCheckDevice_Click);
+            this.btn_app.Click += new System.EventHandler(this.btn_app_Click);
             // 
             // PacketCounter
             // 

@@ -211,7 +211,7 @@ namespace usb_loader_host {
             DownLoad.Enabled = false;
         }
 
-        private void buttonCheckDevice_Click(object sender, EventArgs e) {
+        private void btn_app_Click(object sender, EventArgs e) {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Filter = "Hex Files|*.hex|Text Files|*.txt|All Files|*.*";
             if(dlg.ShowDialog() == DialogResult.OK) {
