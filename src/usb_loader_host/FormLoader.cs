@@ -478,35 +478,34 @@ namespace usb_loader_host {
         }
 
         /// <summary>
-        /// Despite its name, err is true when the reply is accepted; timer1_Tick treats a false
-        /// return as a failure.
+        /// True when the reply is accepted; timer1_Tick treats a false return as a failure.
         /// </summary>
         private bool checkAck() {
-            bool err = false;
+            bool accepted = false;
             if(request == REQENUM.get_information) {
                 if(checkDeviceInformationACK()) {
                     updataStep = UPDATAENUM.start_updata;
-                    err = true;
+                    accepted = true;
                 } else
-                    err = false;
+                    accepted = false;
             } else if(request == REQENUM.start_updata) {
                 if(checkStartAck()) {
                     updataStep = UPDATAENUM.send_code;
-                    err = true;
+                    accepted = true;
                 } else
-                    err = false;
+                    accepted = false;
             } else if(request == REQENUM.start_vector) {
                 if(checkVectorACK()) {
-                    err = true;
+                    accepted = true;
                     vectorStart = true;
                     vectorBytesSended = 0;
                 }
             } else if(request == REQENUM.get_result) {
                 if(checkResultACK()) {
-                    err = true;
+                    accepted = true;
                 }
             }
-            return err;
+            return accepted;
         }
 
         /// <summary>
