@@ -224,15 +224,13 @@ namespace usb_loader_host {
 
         //发送链接数据
         private void usbSendConnectData() {
-            bool success = false;
-
             // Only asks the port to look for the charger when it is not already marked as found.
             if(!DeviceFounded) {
                 try {
                     // Same identifiers as set in the constructor, written in decimal.
                     usb.ProductId = 22352;// 0x5750;
                     usb.VendorId = 1155;// 0x0483;
-                    success = usb.CheckDevicePresent();
+                    usb.CheckDevicePresent();
                 } catch(Exception E) {
                     MessageBox.Show(E.ToString());
                 }
@@ -531,17 +529,12 @@ namespace usb_loader_host {
         }
 
         private bool checkDeviceInformationACK() {
-            int err = 0;
-
-
             if(inPacket[1] != 0) {
-                err += 1;
                 return false;
             }
             // Only boot version 13 is accepted; it is shown as "1.3" by splitting the tens and
             // units digits.
             if(inPacket[2] != 13) {
-                err += 1;
                 return false;
             }
             lb_verson.Text = "Boot Version:" + (inPacket[2] / 10) + "." + (inPacket[2] % 10);
